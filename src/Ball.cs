@@ -43,8 +43,8 @@ public class Ball : MonoBehaviour {
 	}
 
 	void Update() {
-		// The holed flag makes each pass beyond Border cost damage once; the ball keeps flying and
-		// is not returned here.
+		// The holed flag makes each pass beyond Border cost damage once; the ball flies on and goes
+		// back to its gun once past the camera.
 		if (transform.position.z < Border && !holed) {
 			GameObject hole = (GameObject)Instantiate(Holes[Random.Range(0, Holes.Length)], transform.position, Quaternion.Euler(
 				0,
@@ -62,6 +62,10 @@ public class Ball : MonoBehaviour {
 			if (SettingsController.settingsController.Vibrate) {
 				Handheld.Vibrate();
 			}
+		}
+
+		if (transform.position.z < Camera.main.transform.position.z) {
+			ReturnToGun();
 		}
 	}
 

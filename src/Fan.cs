@@ -93,7 +93,7 @@ public class Fan : MonoBehaviour {
 			// Projects the pointer offset onto the rail direction using its dominant axis, which
 			// avoids dividing by a near-zero component.
 			if (Mathf.Abs(mainDelta.x) > Mathf.Abs(mainDelta.y)) {
-				delta = new Vector3(deltaMousePos.x, deltaMousePos.y * mainDelta.y / mainDelta.x, 0f);
+				delta = new Vector3(deltaMousePos.x, deltaMousePos.x * mainDelta.y / mainDelta.x, 0f);
 			} else {
 				delta = new Vector3(deltaMousePos.y * mainDelta.x / mainDelta.y, deltaMousePos.y, 0f);
 			}

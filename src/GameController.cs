@@ -141,8 +141,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void Replay() {
-		// Returns in-flight balls to the pool; ReturnToGun also calls BulletDestroyed, so Gun.Init
-		// in StartWave later resets the counts.
+		// Returns in-flight balls to the pool; ReturnToGun also calls BulletDestroyed, so the shot
+		// count is cleared first lest a spent gun end the wave here. StartWave then resets the gun.
+		gun.CountBullets = 0;
 		GameObject[] bullets = GameObject.FindGameObjectsWithTag("Bullet");
 		
 		foreach (GameObject bullet in bullets) {
