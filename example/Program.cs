@@ -95,7 +95,9 @@ public static class Program {
 		g.UIWinnerPanel = Hidden("WinnerPanel");
 		g.UIExitPanel = Hidden("ExitPanel");
 		g.UILoserNextLevelButton = Hidden("LoserNextLevel");
+		g.UILoserNextLevelButton.transform.parent = g.UILoserPanel.transform;
 		g.UIWinnerNextLevelButton = Hidden("WinnerNextLevel");
+		g.UIWinnerNextLevelButton.transform.parent = g.UIWinnerPanel.transform;
 		g.UIWave = Label("Wave", 2);
 		g.UINewLevel = Label("NewLevel", 3);
 		g.UISound = Add<Toggle>("Sound");
@@ -186,7 +188,7 @@ public static class Program {
 		}
 		Console.WriteLine($"health {g.UIHealthPanel.transform.localScale.x:F2}, wave progress {g.UIWaveProgress.transform.localScale.x:F2}");
 		GameObject[] panels = { g.UIHealthPanel, g.UILoserPanel, g.UIWinnerPanel, g.UIExitPanel, g.UILoserNextLevelButton, g.UIWinnerNextLevelButton };
-		Console.WriteLine("shown: " + string.Join(" ", panels.Where(o => o.activeSelf).Select(o => o.name)));
+		Console.WriteLine("shown: " + string.Join(" ", panels.Where(o => o.activeInHierarchy).Select(o => o.name)));
 		foreach (GameObject fan in GameObject.FindGameObjectsWithTag("Fan")) {
 			Quaternion q = fan.transform.rotation;
 			Console.WriteLine($"fan at {fan.transform.position}, turn {(Math.Atan2(q.z, q.w) * 360 / Math.PI + 360) % 360:F0}, pitch {fan.GetComponent<AudioSource>().pitch:F2}");

@@ -4,7 +4,7 @@ using System;
 namespace GoogleMobileAds.Api {
 	public class AdRequest {
 		public class Builder {
-			public AdRequest Build() { return new AdRequest(); }
+			public AdRequest Build() => new AdRequest();
 		}
 	}
 
@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api {
 
 		public InterstitialAd(string unitId) {}
 		public void LoadAd(AdRequest request) { loaded = true; }
-		public bool IsLoaded() { return loaded; }
+		public bool IsLoaded() => loaded;
 
 		public void Show() {
 			loaded = false;

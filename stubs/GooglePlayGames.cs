@@ -6,7 +6,7 @@ using GooglePlayGames.BasicApi;
 namespace GooglePlayGames.BasicApi {
 	public class PlayGamesClientConfiguration {
 		public class Builder {
-			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
+			public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration();
 		}
 	}
 }

@@ -14,23 +14,23 @@ namespace UnityEngine {
 	public struct Vector2 {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static float Distance(Vector2 a, Vector2 b) { return Vector3.Distance(a, b); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+		public static float Distance(Vector2 a, Vector2 b) => Vector3.Distance(a, b);
+		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 	}
 
 	public struct Vector3 {
 		public float x, y, z;
 		public static readonly Vector3 zero = new Vector3(0, 0, 0), one = new Vector3(1, 1, 1), forward = new Vector3(0, 0, 1);
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public float sqrMagnitude => x * x + y * y + z * z;
 		public void Normalize() { this = this * (1 / (float)Math.Sqrt(sqrMagnitude)); }
-		public static float Distance(Vector3 a, Vector3 b) { return (float)Math.Sqrt((a - b).sqrMagnitude); }
-		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-		public static Vector3 operator -(Vector3 a, Vector3 b) { return a + b * -1; }
-		public static Vector3 operator *(Vector3 a, float k) { return new Vector3(a.x * k, a.y * k, a.z * k); }
-		public static Vector3 operator /(Vector3 a, float k) { return a * (1 / k); }
-		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
+		public static float Distance(Vector3 a, Vector3 b) => (float)Math.Sqrt((a - b).sqrMagnitude);
+		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+		public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
+		public static Vector3 operator *(Vector3 a, float k) => new Vector3(a.x * k, a.y * k, a.z * k);
+		public static Vector3 operator /(Vector3 a, float k) => a * (1 / k);
+		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 	}
 
 	public struct Quaternion {
@@ -41,16 +41,12 @@ namespace UnityEngine {
 			float s = (float)Math.Sin(degrees * Math.PI / 360);
 			return new Quaternion(x * s, y * s, z * s, (float)Math.Cos(degrees * Math.PI / 360));
 		}
-		public static Quaternion Euler(float x, float y, float z) { return Turn(0, 1, 0, y) * Turn(1, 0, 0, x) * Turn(0, 0, 1, z); }
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-		public static Quaternion LookRotation(Vector3 f) {
-			return Euler((float)(-Math.Atan2(f.y, Math.Sqrt(f.x * f.x + f.z * f.z)) * 180 / Math.PI), (float)(Math.Atan2(f.x, f.z) * 180 / Math.PI), 0);
-		}
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-		public static Quaternion operator *(Quaternion a, Quaternion b) {
-			return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+		public static Quaternion Euler(float x, float y, float z) => Turn(0, 1, 0, y) * Turn(1, 0, 0, x) * Turn(0, 0, 1, z);
+		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+		public static Quaternion LookRotation(Vector3 f) => Euler((float)(-Math.Atan2(f.y, Math.Sqrt(f.x * f.x + f.z * f.z)) * 180 / Math.PI), (float)(Math.Atan2(f.x, f.z) * 180 / Math.PI), 0);
+		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
 				a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-		}
 		public static Vector3 operator *(Quaternion q, Vector3 v) {
 			Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
 			return new Vector3(r.x, r.y, r.z);
@@ -60,15 +56,15 @@ namespace UnityEngine {
 	public struct Color { public float r, g, b, a; }
 
 	public static class Mathf {
-		public static float Abs(float f) { return Math.Abs(f); }
-		public static float MoveTowards(float from, float to, float step) { return Math.Abs(to - from) <= step ? to : from + Math.Sign(to - from) * step; }
+		public static float Abs(float f) => Math.Abs(f);
+		public static float MoveTowards(float from, float to, float step) => Math.Abs(to - from) <= step ? to : from + Math.Sign(to - from) * step;
 	}
 
 	public static class Random {
 		static System.Random random = new System.Random();
-		public static float value { get { return (float)random.NextDouble(); } }
-		public static int Range(int min, int max) { return random.Next(min, max); }
-		public static float Range(float min, float max) { return min + value * (max - min); }
+		public static float value => (float)random.NextDouble();
+		public static int Range(int min, int max) => random.Next(min, max);
+		public static float Range(float min, float max) => min + value * (max - min);
 	}
 
 	public static class Time {
@@ -78,10 +74,7 @@ namespace UnityEngine {
 	public class Object {
 		public string name;
 
-		public static Object Instantiate(Object model) {
-			Transform t = ((GameObject)model).transform;
-			return Instantiate(model, t.position, t.rotation);
-		}
+		public static Object Instantiate(Object model) => Instantiate(model, ((GameObject)model).transform.position, ((GameObject)model).transform.rotation);
 
 		// The copy is active, as a prefab's would be, whatever the model's state.
 		public static Object Instantiate(Object model, Vector3 position, Quaternion rotation) {
@@ -90,9 +83,7 @@ namespace UnityEngine {
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			copy.transform.localScale = m.transform.localScale;
-			foreach (Component c in m.components) {
-				copy.components.Add(c.CopyTo(copy));
-			}
+			copy.components = m.components.Select(c => c.CopyTo(copy)).ToList();
 			copy.SetActive(true);
 			return copy;
 		}
@@ -116,15 +107,13 @@ namespace UnityEngine {
 			all.Add(this);
 		}
 
-		internal bool live { get { return all.Contains(this) && activeSelf && (transform.parent == null || transform.parent.gameObject.live); } }
+		public bool activeInHierarchy => all.Contains(this) && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		// Awake runs the first time the object is active.
 		public void SetActive(bool value) {
 			activeSelf = value;
-			if (live) {
-				foreach (Component c in components.ToArray()) {
-					c.Wake();
-				}
+			if (activeInHierarchy) {
+				components.ToList().ForEach(c => c.Wake());
 			}
 		}
 
@@ -132,36 +121,32 @@ namespace UnityEngine {
 			T c = new T();
 			c.gameObject = this;
 			components.Add(c);
-			if (live) {
+			if (activeInHierarchy) {
 				c.Wake();
 			}
 			return c;
 		}
 
-		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
+		public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
 
-		public void SendMessage(string method, object arg = null) {
-			foreach (Component c in components.ToArray()) {
-				c.Call(method, arg);
-			}
-		}
+		public void SendMessage(string method, object arg = null) => components.ToList().ForEach(c => c.Call(method, arg));
 
-		internal static T[] Live<T>() { return all.Where(o => o.live).SelectMany(o => o.components.OfType<T>()).ToArray(); }
-		public static GameObject Find(string name) { return all.FirstOrDefault(o => o.name == name); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return all.Where(o => o.tag == tag && o.live).ToArray(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+		internal static T[] Live<T>() => all.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
+		public static GameObject Find(string name) => all.FirstOrDefault(o => o.name == name);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
+		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 	}
 
 	public class Component : Object {
 		public GameObject gameObject;
 		bool awoken, started;
 
-		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
+		public Transform transform => gameObject.transform;
+		public string tag => gameObject.tag;
+		public Rigidbody rigidbody => GetComponent<Rigidbody>();
+		public AudioSource audio => GetComponent<AudioSource>();
+		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
+		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 
 		internal Component CopyTo(GameObject o) {
 			Component c = (Component)MemberwiseClone();
@@ -187,11 +172,8 @@ namespace UnityEngine {
 
 		// As SendMessage: a public or private method of that name, with or without the argument.
 		internal void Call(string method, object arg) {
-			MethodInfo m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(i => i.Name == method && i.GetParameters().Length == (arg == null ? 0 : 1));
-			if (m != null) {
-				m.Invoke(this, arg == null ? null : new[] { arg });
-			}
+			GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1))?.Invoke(this, arg == null ? null : new[] { arg });
 		}
 	}
 
@@ -207,7 +189,7 @@ namespace UnityEngine {
 		List<Transform> children = new List<Transform>();
 
 		public Vector3 position {
-			get { return pos; }
+			get => pos;
 			set {
 				foreach (Transform c in children) {
 					c.position += value - pos;
@@ -217,7 +199,7 @@ namespace UnityEngine {
 		}
 
 		public Quaternion rotation {
-			get { return rot; }
+			get => rot;
 			set {
 				Quaternion turn = value * Quaternion.Inverse(rot);
 				foreach (Transform c in children) {
@@ -229,15 +211,11 @@ namespace UnityEngine {
 		}
 
 		public Transform parent {
-			get { return par; }
+			get => par;
 			set {
-				if (par != null) {
-					par.children.Remove(this);
-				}
+				par?.children.Remove(this);
 				par = value;
-				if (par != null) {
-					par.children.Add(this);
-				}
+				par?.children.Add(this);
 			}
 		}
 
@@ -249,7 +227,7 @@ namespace UnityEngine {
 	public class Camera : Component {
 		static readonly float unit = (float)Math.Tan(Math.PI / 6) / 240;
 
-		public static Camera main { get { GameObject o = GameObject.FindGameObjectWithTag("MainCamera"); return o == null ? null : o.GetComponent<Camera>(); } }
+		public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
 
 		public Ray ScreenPointToRay(Vector3 p) {
 			Vector3 d = new Vector3((p.x - 400) * unit, (p.y - 240) * unit, 1);
@@ -257,7 +235,7 @@ namespace UnityEngine {
 			return new Ray { origin = transform.position, direction = d };
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return transform.position + new Vector3((p.x - 400) * unit * p.z, (p.y - 240) * unit * p.z, p.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + new Vector3((p.x - 400) * unit * p.z, (p.y - 240) * unit * p.z, p.z);
 
 		public Vector3 WorldToScreenPoint(Vector3 w) {
 			Vector3 d = w - transform.position;
@@ -308,7 +286,7 @@ namespace UnityEngine {
 			Collider[] colliders = GameObject.Live<Collider>();
 			foreach (Collider a in colliders.Where(c => c.rigidbody != null)) {
 				foreach (Collider b in colliders.Where(c => c != a)) {
-					if (!a.gameObject.live || !b.gameObject.live || Vector3.Distance(a.transform.position, b.transform.position) >= a.size + b.size) {
+					if (!a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy || Vector3.Distance(a.transform.position, b.transform.position) >= a.size + b.size) {
 						touching.Remove((a, b));
 						touching.Remove((b, a));
 					} else if (touching.Add((a, b)) && touching.Add((b, a))) {
@@ -331,11 +309,11 @@ namespace UnityEngine {
 		public static Vector3 mousePosition;
 		public static bool mouseDown, mouseUp, escapeDown;
 		public static List<Touch> touches = new List<Touch>();
-		public static int touchCount { get { return touches.Count; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetMouseButtonDown(int button) { return mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return mouseUp; }
-		public static bool GetKeyDown(KeyCode key) { return escapeDown; }
+		public static int touchCount => touches.Count;
+		public static Touch GetTouch(int index) => touches[index];
+		public static bool GetMouseButtonDown(int button) => mouseDown;
+		public static bool GetMouseButtonUp(int button) => mouseUp;
+		public static bool GetKeyDown(KeyCode key) => escapeDown;
 
 		internal static void EndFrame() {
 			mouseDown = mouseUp = escapeDown = false;
@@ -357,7 +335,7 @@ namespace UnityEngine {
 			Time.deltaTime = Time.timeScale / 60;
 			Time.time += Time.deltaTime;
 			foreach (MonoBehaviour m in GameObject.Live<MonoBehaviour>()) {
-				if (m.gameObject.live) {
+				if (m.gameObject.activeInHierarchy) {
 					m.Tick();
 				}
 			}
