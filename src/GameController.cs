@@ -82,7 +82,7 @@ public class GameController : MonoBehaviour {
 				if (Physics.Raycast(ray, out hit)) {
 					for (int j = 0; j < Fans.Count; j++) {
 						if (hit.collider.gameObject == Fans[j]) {
-							Fans[j].GetComponent<Fan>().GetTouch(touch.fingerId);
+							Fans[j].GetComponent<Fan>().GetTouch(i);
 							break;
 						}
 					}
@@ -92,7 +92,7 @@ public class GameController : MonoBehaviour {
 			// Every fan gets DecFinger so their stored indices stay consistent after a touch ends.
 			if (touch.phase == TouchPhase.Ended) {
 				for (int j = 0; j < Fans.Count; j++) {
-					Fans[j].GetComponent<Fan>().DecFinger(touch.fingerId);
+					Fans[j].GetComponent<Fan>().DecFinger(i);
 				}
 			}
 		}

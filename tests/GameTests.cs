@@ -91,6 +91,8 @@ public class GameTests {
 		Assert.InRange(Fans()[1].transform.position.x, -2.2f, -1.8f);
 		Run("lift 0", "touch 1 2 2.5", "wait 1.5");
 		Assert.InRange(Fans()[1].transform.position.x, 1.8f, 2.2f);
+		Run("touch 0 2 0.5", "touch 0 -2 -1.5", "wait 1.5");
+		Assert.InRange(Fans()[0].transform.position.x, -2.2f, -1.8f);
 	}
 
 	[Fact]
