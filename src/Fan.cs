@@ -18,7 +18,7 @@ public class Fan : MonoBehaviour {
 	private bool isDragging;
 	private float rotateFactor = 0f;
 
-	private int fingerId = -1;
+	private int touchIndex = -1;
 
 	private Vector2 mainDelta;
 
@@ -27,13 +27,13 @@ public class Fan : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns the world point under the tracked finger, or the mouse when fingerId is -1; the z
+	/// Returns the world point under the tracked finger, or the mouse when touchIndex is -1; the z
 	/// offset projects onto the z = 0 plane.
 	/// </summary>
 	private Vector3 GetMousePos() {
-		if (fingerId > -1) {
-			if (Input.touchCount > fingerId) {
-				Touch touch = Input.GetTouch(fingerId);
+		if (touchIndex > -1) {
+			if (Input.touchCount > touchIndex) {
+				Touch touch = Input.GetTouch(touchIndex);
 				return Camera.main.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, -Camera.main.transform.position.z));
 			} 
 			else {
@@ -134,20 +134,20 @@ public class Fan : MonoBehaviour {
 
 		isDragging = false;
 		rotateFactor = 0f;
-		fingerId = -1;
+		touchIndex = -1;
 
 		audio.pitch = 0f;
 	}
 
-	public void GetTouch(int finger) {
-		fingerId = finger;
+	public void GetTouch(int index) {
+		touchIndex = index;
 		if (!isDragging) {
 			isDragging = true;
 		}
 	}
 
 	public void LostTouch() {
-		fingerId = -1;
+		touchIndex = -1;
 		if (isDragging) {
 			isDragging = false;
 		}
@@ -157,12 +157,12 @@ public class Fan : MonoBehaviour {
 	/// Called for every ended touch; shifts the stored index down when a lower index ends, keeping
 	/// it aligned with Input.GetTouch ordering.
 	/// </summary>
-	public void DecFinger(int finger) {
-		if (finger == fingerId) {
+	public void DecFinger(int index) {
+		if (index == touchIndex) {
 			LostTouch();
 		}
-		else if (finger < fingerId) {
-			fingerId--;
+		else if (index < touchIndex) {
+			touchIndex--;
 		}
 	}
 
