@@ -83,7 +83,7 @@ public class Ball : MonoBehaviour {
 
 		// gameController can be null when no object tagged GameController exists.
 		if (gameController != null) {
-			gameController.GetComponent<GameController>().BulletDestroyed();
+			gameController.BulletDestroyed();
 		}
 	}
 }

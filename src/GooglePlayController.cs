@@ -51,7 +51,7 @@ public class GooglePlayController : MonoBehaviour {
 
 	public void ReportScore(int score) {
 		if (Social.localUser.authenticated) {
-			Social.ReportScore((long)score, "LEADERBOARD_ID_COINS_COLLECTED", (bool success) => {});
+			Social.ReportScore(score, "LEADERBOARD_ID_COINS_COLLECTED", (bool success) => {});
 		}
 	}
 
